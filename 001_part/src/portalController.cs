@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[System.Serializable]
+public class portalController : MonoBehaviour {
+
+    //my self
+    public Transform targetPortal;
+}
