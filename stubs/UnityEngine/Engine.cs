@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
@@ -38,9 +39,19 @@ namespace UnityEngine
                         .Where(f => !f.IsLiteral && !f.IsInitOnly).ToList();
                     if (fields.Count == 0) continue;
                     foreach (var f in fields) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                    type.TypeInitializer?.Invoke(null, null);
+                    if (type.TypeInitializer != null) RerunInitializer(type);
                 }
             }
+        }
+
+        /// <summary>Runs a type's static initializer again (reflection's Invoke runs it only once).</summary>
+        static void RerunInitializer(Type type)
+        {
+            var rerun = new DynamicMethod("rerun", null, null, type.Module, true);
+            var il = rerun.GetILGenerator();
+            il.Emit(OpCodes.Call, type.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            rerun.Invoke(null, null);
         }
 
         public static void Frame()

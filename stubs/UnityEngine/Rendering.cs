@@ -25,7 +25,7 @@ namespace UnityEngine
         {
             if (Equals(before, after)) return;
             var path = owner is Component c ? Engine.PathOf(c.gameObject) : owner?.name;
-            Changed(what + ":" + owner.id, before, what + " " + path + " = " + shown, after);
+            Changed(what + ":" + owner.id, before, what + " " + path + " = " + shown?.Replace("\n", "\\n"), after);
         }
 
         internal static void Event(string line) { var key = "event:" + order.Count; order.Add(key); states[key] = (null, line, line); }
