@@ -489,6 +489,7 @@ public class uiManager : MonoBehaviour {
 			audioBtn.SetActive(false);
 			((soundManager)soundController.GetComponent(typeof(soundManager))).stopMusic();
 		}
+		PlayerPrefs.SetString("ss_settings_audio", audioEnabled);
 
 		((soundManager)soundController.GetComponent(typeof(soundManager))).playSound(2);
 	}
