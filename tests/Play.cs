@@ -9,11 +9,11 @@ using Xunit;
 public static class Play
 {
     /// <summary>Builds the example's scene with no saved progress and starts it.</summary>
-    public static Host Fresh(System.Action beforeStart = null)
+    public static Host Fresh(System.Action<Host> beforeStart = null)
     {
         var host = new Host();
         PlayerPrefs.DeleteAll();
-        beforeStart?.Invoke();
+        beforeStart?.Invoke(host);
         host.Begin();
         return host;
     }
@@ -32,4 +32,43 @@ public static class Play
 
     /// <summary>Opens level index nmb (0 = 1-1) and waits until the player stands at its start.</summary>
     public static List<string> Level(this Host host, int nmb) => host.Do("send uiController playLevel " + nmb, "wait 1");
+}
+
+/// <summary>Level elements that a test places, wired as the Inspector would.</summary>
+public static class Elements
+{
+    /// <summary>A plain object in level nmb's container at (x, y) with a box collider.</summary>
+    public static GameObject Box(this Host host, int nmb, string name, string tag, float x, float y, float sx = 1, float sy = 1)
+    {
+        var o = new GameObject(name) { tag = tag };
+        o.transform.parent = host.scene.levels[nmb].transform;
+        o.transform.localPosition = new Vector3(x, y, 0);
+        o.transform.localScale = new Vector3(sx, sy, 1);
+        o.AddComponent<Collider>();
+        return o;
+    }
+
+    public static levelInfo Info(this Host host, int nmb) => host.scene.levels[nmb].GetComponent<levelInfo>();
+}
+
+public static class Pads
+{
+    /// <summary>A keypad (plain, timed or mover) in level nmb, wired as the Inspector would.</summary>
+    public static T Pad<T>(this Host host, int nmb, string tag, float x, float y) where T : MonoBehaviour
+    {
+        var o = host.Box(nmb, tag, tag, x, y);
+        o.AddComponent<SpriteRenderer>();
+        var pad = o.AddComponent<T>();
+        var info = host.Info(nmb);
+        var sprites = new[] { new Sprite("pad_off"), new Sprite("pad_on") };
+        switch (pad)
+        {
+            case keyPadManager k: k.padSprites = sprites; k.particleManager = host.scene.particleObject; k.lc = info; k.targetDoors = new GameObject[0]; info.keyPads = info.keyPads.Append(o).ToArray(); break;
+            case timedKeyPadManager t: t.padSprites = sprites; t.particleManager = host.scene.particleObject; t.lc = info; t.soundController = host.scene.soundObject; t.targetDoors = new GameObject[0];
+                t.timerText = new GameObject("timerText").AddComponent<TextMesh>(); t.timerTextAnim = t.timerText.gameObject.AddComponent<Animator>(); info.timedKeyPads = info.timedKeyPads.Append(o).ToArray(); break;
+            case moverKeyPad m: m.padSprites = sprites; m.particleManager = host.scene.particleObject; m.parentTimer = info.gameObject; m.soundController = host.scene.soundObject;
+                m.timerText = new GameObject("moverText").AddComponent<TextMesh>(); m.timerTextAnim = m.timerText.gameObject.AddComponent<Animator>(); info.movingKeypads = info.movingKeypads.Append(o).ToArray(); break;
+        }
+        return pad;
+    }
 }

@@ -381,7 +381,6 @@ public class uiManager : MonoBehaviour {
 
 	public virtual void showPauseScreen(){
 		bool x = true;
-		retryCount = 0;
 
 		uiAnimator.Play("hideGameUI");
 

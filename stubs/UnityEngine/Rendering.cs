@@ -107,8 +107,14 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public string state { get; private set; } = "";
-        public void Play(string stateName) { state = stateName; ScreenPrint.Event("play " + Engine.PathOf(gameObject) + " " + stateName); }
-        public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
+        /// <summary>A state that is already playing goes on; another one starts.</summary>
+        public void Play(string stateName) { if (stateName != state) Play(stateName, -1, 0f); }
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            state = stateName;
+            ScreenPrint.Event("play " + Engine.PathOf(gameObject) + " " + stateName);
+        }
     }
 
     public class AnimationState
