@@ -97,7 +97,6 @@ public static class SceneBuilder
 
         // player
         playerObj.tag = "Player";
-        playerObj.transform.localScale = new Vector3(0.6f, 0.6f, 1);
         var player = playerObj.AddComponent<playerController>();
         playerObj.AddComponent<Rigidbody>();
         playerObj.AddComponent<Collider>();
@@ -115,7 +114,7 @@ public static class SceneBuilder
         player.fingerGuideParticle = player.fingerGuide.AddComponent<ParticleSystem>();
         player.fingerGuideAnim = player.fingerGuide.AddComponent<Animator>();
         var near = Obj("nearWall", playerObj);
-        near.transform.localScale = new Vector3(1.2f, 1.2f, 1);
+        near.transform.localScale = new Vector3(1.6f, 1.6f, 1);
         near.AddComponent<Collider>().isTrigger = true;
         var close = near.AddComponent<checkClose>();
         close.errorImage = errorImage;

@@ -70,10 +70,12 @@ public class RandomShake : MonoBehaviour
 
     public virtual void enableBlur()
     {
+        ((Animator)GetComponent(typeof(Animator))).Play("blurCamera");
     }
 
     public virtual void disableBlur()
     {
+        ((Animator)GetComponent(typeof(Animator))).Play("deblurCamera");
     }
 
     public virtual void largeShake()

@@ -385,6 +385,7 @@ public class playerController : MonoBehaviour
 
     public void unFreezePosition()
     {
+        GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
     }
 
 
