@@ -1,7 +1,7 @@
 // Stand-in for the iOS native plugin's StoreKit purchases (a store that cannot be had here). It
 // answers unpaid, from the same paid set as the Android stand-in (AndroidInAppPurchaseManager.
 // paidProducts, for tests only): the store loads the products the code adds, with no price; a
-// restore completes, delivering only paid products as Restored.
+// restore completes on the next frame, delivering only paid products as Restored.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,13 +66,13 @@ public class IOSInAppPurchaseManager : ISN_Singleton<IOSInAppPurchaseManager>
         OnStoreKitInitComplete?.Invoke(new ISN_Result { IsSucceeded = true });
     }
 
-    public void RestorePurchases()
+    public void RestorePurchases() => Engine.Later(() =>
     {
         foreach (var p in Products.Where(p => AndroidInAppPurchaseManager.paidProducts.Contains(p.Id)).ToList())
             OnTransactionComplete?.Invoke(new IOSStoreKitResult { IsSucceeded = true, State = InAppPurchaseState.Restored, ProductIdentifier = p.Id });
         Debug.Log("[StoreKit] restore completed");
         OnRestoreComplete?.Invoke(new IOSStoreKitRestoreResult { IsSucceeded = true });
-    }
+    });
 }
 
 public static class IOSNativeUtility

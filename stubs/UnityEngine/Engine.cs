@@ -18,6 +18,7 @@ namespace UnityEngine
         internal static List<(MonoBehaviour owner, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         static List<Coroutine> routines = new List<Coroutine>();
         static List<(Object obj, float due)> destroys = new List<(Object, float)>();
+        static List<Action> later = new List<Action>();
         static Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
 
         /// <summary>A new scene starts like a new run: every static field of the stand-ins and of the
@@ -59,6 +60,9 @@ namespace UnityEngine
             Time.time += FrameTime;
             Time.deltaTime = FrameTime;
             Input.BeginFrame();
+            var due = later.ToList();
+            later.Clear();
+            foreach (var answer in due) answer();
             Physics.Step();
             Input.MouseMessages();
             var live = Behaviours().ToList();
@@ -171,6 +175,9 @@ namespace UnityEngine
                 default: r.resumeAt = Time.time + FrameTime / 2; break;
             }
         }
+
+        /// <summary>For the service stand-ins: an answer that comes on the next frame.</summary>
+        internal static void Later(Action answer) => later.Add(answer);
 
         internal static void Destroy(Object obj, float t) => destroys.Add((obj, Time.time + t));
 
