@@ -53,7 +53,9 @@ public class PlayTests
     public void J6_timer_text_and_stars_lost_at_their_thresholds()
     {
         var host = InLevel();
-        host.Do("touch -6 0", "wait 9");
+        host.Do("wait 0.5", "touch -6 0");
+        Assert.StartsWith("00:00:0", host.Text("timeText"));
+        host.Do("wait 9");
         Assert.StartsWith("00:09", host.Text("timeText"));
         var lost = host.Do("wait 1.5");
         Assert.Contains("play starAnimation 0 star_animation", lost);

@@ -85,7 +85,7 @@ public class gameController : MonoBehaviour {
 
 	public Image timeIndicator;
 	public Image timeIndicator_bg;
-	public int startTime;
+	public float startTime;
 	public float timeTaken;
 
 	// progress and stats
@@ -1398,7 +1398,7 @@ public class gameController : MonoBehaviour {
 
 		timeLeft = 0;
 		pauseTime = 0;
-		startTime = (int)Time.time;
+		startTime = Time.time;
 		timeTaken = 0;
 		timerRunning = true;
 		timeIndicator.fillAmount = 1;
