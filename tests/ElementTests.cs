@@ -4,6 +4,10 @@ using Xunit;
 
 public class ElementTests
 {
+    /// <summary>The angle in degrees between two rotations.</summary>
+    static float Angle(Quaternion a, Quaternion b) =>
+        (float)(System.Math.Acos(System.Math.Min(1.0, System.Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w))) * 360 / System.Math.PI);
+
     static Host InLevel(System.Action<Host> place)
     {
         var host = Play.Fresh(place);
@@ -137,12 +141,12 @@ public class ElementTests
         Assert.False(host.Info(0).timerActive);
         host.Do("move 0 0 0.3", "wait 0.5");
         Assert.True(rotator.rotateObject);
-        Assert.True(Quaternion.Angle(turned.rotation, Quaternion.Euler(0, 180, 0)) > 1f);
+        Assert.True(Angle(turned.rotation, Quaternion.Euler(0, 180, 0)) > 1f);
         host.Do("move 2 0 0.3", "wait 1.2");
         Assert.True(rotator.reverseRotation);
         host.Do("wait 2.5");
         Assert.False(rotator.reverseRotation);
-        Assert.True(Quaternion.Angle(turned.rotation, Quaternion.Euler(0, 180, 0)) < 0.1f);
+        Assert.True(Angle(turned.rotation, Quaternion.Euler(0, 180, 0)) < 0.1f);
     }
 
     [Fact]
@@ -213,7 +217,7 @@ public class ElementTests
         Assert.True(gun.bulletArray[0].activeSelf);
         Assert.Equal(1, gun.gun_index);
         Assert.Equal(4, gun4.bulletArray.Count(b => b.activeSelf));
-        Assert.True(Quaternion.Angle(gun.transform.rotation, Quaternion.Euler(0, 0, -146.3f)) < 2f);
+        Assert.True(Angle(gun.transform.rotation, Quaternion.Euler(0, 0, -146.3f)) < 2f);
         Assert.Contains("sound clip 21", host.Do("wait 0.1"));
         Assert.False(gun4.bulletArray[2].activeSelf);
         host.Do("wait 0.4");

@@ -23,7 +23,6 @@ public class BillingResult
 
 public class GoogleProductTemplate
 {
-    public string SKU;
     public string LocalizedPrice = "";
 }
 
@@ -49,7 +48,7 @@ public class AndroidInAppPurchaseManager
     public AndroidInventory inventory = new AndroidInventory();
     public AndroidInventory Inventory => inventory;
 
-    public void addProduct(string sku) => inventory.products[sku] = new GoogleProductTemplate { SKU = sku };
+    public void addProduct(string sku) => inventory.products[sku] = new GoogleProductTemplate();
     public void loadStore() => ActionBillingSetupFinished?.Invoke(new BillingResult { isSuccess = true });
     public void retrieveProducDetails() => ActionRetrieveProducsFinished?.Invoke(new BillingResult { isSuccess = true });
 

@@ -30,13 +30,11 @@ public class GooglePlayConnectionResult
 public class GooglePlayerTemplate
 {
     public string playerId;
-    public string name;
 }
 
 public class GPScore
 {
     public int Rank;
-    public long LongScore;
 }
 
 public class GPLeaderBoard
@@ -47,7 +45,7 @@ public class GPLeaderBoard
     public GPScore GetScoreByPlayerId(string playerId, GPBoardTimeSpan span, GPCollectionType collection)
     {
         if (!best.TryGetValue(playerId, out var mine)) return new GPScore();
-        return new GPScore { LongScore = mine, Rank = 1 + best.Values.Count(s => s < mine) };
+        return new GPScore { Rank = 1 + best.Values.Count(s => s < mine) };
     }
 }
 
@@ -61,7 +59,7 @@ public class GooglePlayConnection
     public void Connect()
     {
         State = GPConnectionState.STATE_CONNECTED;
-        GooglePlayManager.instance.player = new GooglePlayerTemplate { playerId = SystemInfo.deviceUniqueIdentifier, name = "Local Player" };
+        GooglePlayManager.instance.player = new GooglePlayerTemplate { playerId = SystemInfo.deviceUniqueIdentifier };
         Debug.Log("[GooglePlay] signed in as " + GooglePlayManager.instance.player.playerId);
         ActionConnectionResultReceived?.Invoke(new GooglePlayConnectionResult { IsSuccess = true, code = GP_ConnectionResultCode.SUCCESS });
     }

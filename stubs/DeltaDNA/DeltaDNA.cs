@@ -27,8 +27,7 @@ namespace DeltaDNA
 
     public class Engagement
     {
-        public string decisionPoint;
-        public Engagement(string decisionPoint) { this.decisionPoint = decisionPoint; }
+        public Engagement(string decisionPoint) { }
     }
 
     public class Settings

@@ -40,7 +40,6 @@ namespace UnityEngine
         public static int GetInt(string key) => Values.TryGetValue(key, out var v) && v is int i ? i : 0;
         public static float GetFloat(string key) => Values.TryGetValue(key, out var v) && v is float f ? f : 0f;
         public static string GetString(string key) => Values.TryGetValue(key, out var v) && v is string s ? s : "";
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteAll() { Values.Clear(); dirty = true; Save(); }
 
         public static void Save()
