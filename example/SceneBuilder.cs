@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class Scene
 {
     public Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
-    public GameObject camera, player, uiObject, gameObject, iosObject, adObject, soundObject, particleObject, splatterObject;
+    public GameObject camera, player, adObject, soundObject, particleObject;
     public gameController game;
     public uiManager ui;
     public GameObject[] levels;
@@ -61,13 +61,13 @@ public static class SceneBuilder
         shake.cameraTablet = cam.transform;
         shake.cameraPhone = phone.transform;
 
-        var gcObj = scene.gameObject = Obj("gameController");
-        var uiObj = scene.uiObject = Obj("uiController");
-        var iosObj = scene.iosObject = Obj("iosController");
+        var gcObj = Obj("gameController");
+        var uiObj = Obj("uiController");
+        var iosObj = Obj("iosController");
         var adObj = scene.adObject = Obj("adManager");
         var soundObj = scene.soundObject = Obj("soundController");
         var particleObj = scene.particleObject = Obj("particleManager");
-        var splatterObj = scene.splatterObject = Obj("splatterManager");
+        var splatterObj = Obj("splatterManager");
         var stageObj = Obj("stageSelect");
         var playerObj = scene.player = Obj("player", null, false, -6, 0);
 

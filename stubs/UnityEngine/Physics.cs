@@ -58,7 +58,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public ContactPoint[] contacts { get; internal set; }
     }
 
