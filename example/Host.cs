@@ -41,8 +41,8 @@ public class Host
         switch (w[0])
         {
             case "send":
-                var target = GameObject.Find(w[1]) ?? (scene.objects.TryGetValue(w[1], out var o) ? o : null);
-                if (target == null) { Console.WriteLine("no object " + w[1]); break; }
+                if (w.Length < 3 || !scene.buttons.Contains((w[1], w[2]))) { Console.WriteLine("no button " + string.Join(" ", w.Skip(1))); return new List<string>(); }
+                var target = scene[w[1]];
                 if (w.Length > 3) target.SendMessage(w[2], Arg(string.Join(" ", w.Skip(3))));
                 else target.SendMessage(w[2]);
                 Frames(1);
@@ -68,9 +68,9 @@ public class Host
                 Frames(1);
                 break;
             case "tap":
-                Run("touch " + w[1] + " " + w[2]);
-                Run("release");
-                break;
+                var touched = Run("touch " + w[1] + " " + w[2]);
+                touched.AddRange(Run("release"));
+                return touched;
             case "key":
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
                 Frames(2);
@@ -85,6 +85,10 @@ public class Host
                 break;
             case "choose":
                 if (!NativeDialog.Choose(w[1])) Console.WriteLine("no dialog offers " + w[1]);
+                Frames(1);
+                break;
+            case "push":
+                GoogleCloudMessageService.instance.DeliverPush(string.Join(" ", w.Skip(1)), new Dictionary<string, object>(), false);
                 Frames(1);
                 break;
             case "quit":

@@ -13,6 +13,8 @@ public class Scene
     public gameController game;
     public uiManager ui;
     public GameObject[] levels;
+    /// <summary>The buttons, as their OnClick names them: an object and the method a player presses.</summary>
+    public HashSet<(string obj, string method)> buttons = new HashSet<(string, string)>();
     public GameObject this[string name] => objects[name];
 }
 
@@ -274,6 +276,18 @@ public static class SceneBuilder
         var play = Obj("playServices");
         play.AddComponent<JSUseExample>();
         play.AddComponent<PlayServiceConnectionReceiver>();
+
+        // the buttons on the screens; what runs after a paid purchase or a rewarded video is none
+        void Buttons(string obj, params string[] methods) { foreach (var m in methods) scene.buttons.Add((obj, m)); }
+        Buttons("uiController", "toLevelSelect", "toIntro", "playLevel", "backToLevelSelect", "toNextLevel", "restartLevel", "retryBtn",
+            "showPauseScreen", "resumeFromPause", "resetFromPause", "closePauseScreen", "resetLevel", "hideSkipVideo", "toggleSettings",
+            "toggleAudio", "toggleParticles", "showResetPopup", "hideResetPopup", "resetScores", "hideUnlockStage", "hideUnlockAll",
+            "openDaltaVoSite");
+        Buttons("stageSelect", "gotoPage");
+        Buttons("iosController", "buyItem", "restorePurchases", "GooglePlayLogin", "showLeaderBoard", "showStageLeaderBoard",
+            "showAchievements", "challengeFriends", "saveLoadGame", "hideSavePopup", "rateGameApp", "shareGame", "shareEveryPlay",
+            "viewRecord", "showEveryPlay");
+        Buttons("adManager", "RewardedVideoButtonClicked", "showStaticAd", "showZapTest");
 
         ScreenPrint.Take();
         return scene;

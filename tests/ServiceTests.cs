@@ -40,7 +40,7 @@ public class ServiceTests
         Assert.InRange(best, 11000, 13000);
 
         host.Do("send iosController showLeaderBoard", "send iosController showStageLeaderBoard", "send iosController showAchievements",
-            "send iosController loadScores", "send iosController challengeFriends");
+            "send iosController challengeFriends");
         Assert.Contains(Debug.lines, l => l.StartsWith("[GooglePlay] leaderboards: GPGS_LEADERBOARD_STAGE1 " + best));
         Assert.Contains(Debug.lines, l => l.StartsWith("[GooglePlay] leaderboard GPGS_LEADERBOARD_STAGE1: " + best));
         Assert.Contains(Debug.lines, l => l.StartsWith("[GooglePlay] achievements:"));

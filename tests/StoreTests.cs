@@ -59,7 +59,8 @@ public class StoreTests
     {
         var host = Play.Fresh();
         AndroidInAppPurchaseManager.paidProducts.Add("spiral_unlock_stage3");
-        host.Do("send iosController checkProducts");
+        host.scene["iosController"].GetComponent<iosHelper>().checkProducts();
+        host.Do("wait 0.1");
         Assert.Equal(1, host.scene.game.stageUnlocked[2]);
         Assert.Equal(0, host.scene.game.stageUnlocked[1]);
         Assert.True(uiManager.adsEnabled);
@@ -71,15 +72,18 @@ public class StoreTests
         var host = Play.Fresh();
         Assert.Contains("[Heyzap] interstitial ad spiral_onlaunch", Debug.lines);
         int Shown() => Debug.lines.Count(l => l == "[Heyzap] interstitial ad spiral_onendofgame");
-        host.Do("send adManager showResetAd", "send adManager showResetAd");
+        void Ads(string ad, int times) { for (int i = 0; i < times; i++) { host.scene.adObject.SendMessage(ad); host.Do("wait 0"); } }
+        Ads("showResetAd", 2);
         Assert.Equal(0, Shown());
-        host.Do("wait 30", "send adManager showResetAd");
+        host.Do("wait 30");
+        Ads("showResetAd", 1);
         Assert.Equal(0, Shown());
-        host.Do("send adManager showResetAd");
+        Ads("showResetAd", 1);
         Assert.Equal(1, Shown());
-        host.Do("send adManager showGameOverAd", "send adManager showGameOverAd");
+        Ads("showGameOverAd", 2);
         Assert.Equal(1, Shown());
-        host.Do("wait 30", "send adManager showGameOverAd", "send adManager showGameOverAd");
+        host.Do("wait 30");
+        Ads("showGameOverAd", 2);
         Assert.Equal(2, Shown());
 
         host.Do("send adManager showStaticAd", "send adManager showZapTest");
@@ -97,7 +101,8 @@ public class StoreTests
         again.Begin();
         var ads = again.scene.adObject.GetComponent<adsController>();
         Assert.Equal(1, ads.adsFrequency);
-        again.Do("wait 5", "send adManager showResetAd");
+        again.Do("wait 5");
+        ads.SendMessage("showResetAd");
         Assert.Contains("[Heyzap] interstitial ad spiral_onendofgame", Debug.lines);
     }
 
@@ -108,7 +113,8 @@ public class StoreTests
         host.scene["AppsFlyerTrackerCallbacks"].SendMessage("didReceiveConversionData", "{\"af_status\":\"Non-organic\",\"media_source\":\"adnet\",\"campaign\":\"winter\"}");
         host.Do("send uiController toLevelSelect", "send uiController playLevel 0", "wait 1", "send uiController resetLevel");
         host.Drag(6, 0);
-        host.Do("wait 2", "send iosController trackUnlock 4", "send adManager showStaticAd");
+        host.Do("wait 2", "send adManager showStaticAd");
+        host.scene["iosController"].GetComponent<iosHelper>().trackUnlock(4);
         Assert.Equal("Level: 1-1", Events("missionStarted").First().parameters["missionName"]);
         Assert.Equal(11, Events("missionStarted").First().parameters["thumbMissionID"]);
         Assert.Equal("Level Reset", Events("missionFailed").Single().parameters["terminationReason"]);

@@ -1,7 +1,7 @@
 // Stand-in for the Android native plugin's dialogs, device calls and messaging (GCM). The rate popup
 // is a dialog (RATED, REMIND, DECLINED) answered by the host's `choose`; popups, messages, the share
-// intent and the rating page print. Messaging: registration fails (no messaging server), the last
-// message is empty, and DeliverPush hands a push to the handlers, for the tests.
+// intent and the rating page print. Messaging: registration succeeds, the last message is empty, and
+// DeliverPush hands a push to the handlers (the host's `push` command and the tests).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -71,14 +71,14 @@ public class GoogleCloudMessageService
 
     public void RgisterDevice()
     {
-        Debug.Log("[GCM] registration failed: no messaging server");
-        ActionCMDRegistrationResult?.Invoke(new GP_GCM_RegistrationResult { IsSucceeded = false });
+        Debug.Log("[GCM] device registered");
+        ActionCMDRegistrationResult?.Invoke(new GP_GCM_RegistrationResult { IsSucceeded = true });
     }
 
     public void LoadLastMessage() => ActionCouldMessageLoaded?.Invoke("");
     public void Init() { }
 
-    /// <summary>For tests: a push arrives (launched: the app was opened from it).</summary>
+    /// <summary>A push arrives (launched: the app was opened from it).</summary>
     public void DeliverPush(string message, Dictionary<string, object> data, bool launched)
     {
         if (launched) ActionGCMPushLaunched?.Invoke(message, data);

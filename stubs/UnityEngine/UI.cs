@@ -1,5 +1,5 @@
 // Stand-in for the game engine's UI package (UnityEngine.UI): Text, Image and Button as plain state;
-// a text or sprite that changes is noted for the host's print.
+// a text, sprite or button's interactable that changes is noted for the host's print.
 namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
@@ -22,6 +22,7 @@ namespace UnityEngine.UI
 
     public class Button : Behaviour
     {
-        public bool interactable = true;
+        bool current = true;
+        public bool interactable { get => current; set { ScreenPrint.Set(this, "interactable", current, value, value ? "true" : "false"); current = value; } }
     }
 }
