@@ -8,11 +8,12 @@ using Xunit;
 
 public static class Play
 {
-    /// <summary>Builds the example's scene with no saved progress and starts it.</summary>
+    /// <summary>Builds the example's scene with no saved progress or cloud saves and starts it.</summary>
     public static Host Fresh(System.Action<Host> beforeStart = null)
     {
         var host = new Host();
         PlayerPrefs.DeleteAll();
+        System.IO.File.Delete("savedgames.txt");
         beforeStart?.Invoke(host);
         host.Begin();
         return host;

@@ -62,13 +62,15 @@ public class ServiceTests
         host.Do("release", "wait 2", "send iosController saveLoadGame");
         Assert.Contains("text saveMessage = \"GAME SAVED!\"", host.Do("choose new", "wait 0.1"));
         var name = GooglePlaySavedGamesManager.instance.snapshots.Single().meta.Title;
-        host.Do("send uiController resetScores", "wait 2");
-        Assert.Equal("00", host.Text("totalStarsText"));
-        host.Do("send iosController saveLoadGame");
-        var shown = host.Do("choose " + name);
+        var again = new Host();
+        again.Begin();
+        again.Do("send uiController resetScores", "wait 2");
+        Assert.Equal("00", again.Text("totalStarsText"));
+        again.Do("send iosController saveLoadGame");
+        var shown = again.Do("choose " + name);
         Assert.Contains("text saveMessage = \"GAME LOADED SUCCESFULLY!\"", shown);
-        Assert.Equal("03", host.Text("totalStarsText"));
-        Assert.False(host.scene.game.levelUnlocksBtn[1].GetComponent<levelBtnManager>().locked);
+        Assert.Equal("03", again.Text("totalStarsText"));
+        Assert.False(again.scene.game.levelUnlocksBtn[1].GetComponent<levelBtnManager>().locked);
     }
 
     [Fact]
