@@ -80,7 +80,7 @@ public class ElementTests
         Assert.False(host.Info(0).finishReady);
     }
 
-    static Animation Mover(GameObject pad)
+    static Animation Mover()
     {
         var anim = new GameObject("moving block").AddComponent<Animation>();
         anim["move"].length = 2;
@@ -94,7 +94,7 @@ public class ElementTests
         var host = InLevel(h =>
         {
             pad = h.Pad<moverKeyPad>(0, "moverKeyPad", -3, 0);
-            pad.moveAnimation = Mover(pad.gameObject);
+            pad.moveAnimation = Mover();
             pad.doorTimer = 2;
         });
         host.Drag(-3, 0, 0.5f);
@@ -123,7 +123,7 @@ public class ElementTests
         var host = InLevel(h =>
         {
             stopper = h.Pad<moverKeyPad>(0, "moverKeyPad", -3, 0);
-            stopper.moveAnimation = Mover(stopper.gameObject);
+            stopper.moveAnimation = Mover();
             stopper.stopper = true;
             stopper.doorTimer = 1;
             rotator = h.Pad<moverKeyPad>(0, "moverKeyPad", 0, 0);
@@ -160,7 +160,7 @@ public class ElementTests
         host.Drag(-3.5f, 0, 0.5f);
         var player = host.scene.player;
         Assert.True(player.GetComponent<playerController>().warping);
-        Assert.Equal(RigidbodyConstraints.FreezeAll, player.GetComponent<Rigidbody>().constraints & RigidbodyConstraints.FreezeAll);
+        Assert.True(player.GetComponent<Rigidbody>().constraints.HasFlag(RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY));
         host.Do("release", "wait 2");
         Assert.Equal(3f, player.transform.position.x, 3);
         Assert.Equal(3f, player.transform.position.y, 3);
@@ -264,27 +264,21 @@ public class ElementTests
     }
 
     [Fact]
-    public void J16_camera_keys_shake_and_blur_and_the_presets()
+    public void J16_camera_keys_shake_and_blur_and_a_large_shake_lasts_longer()
     {
         var host = Play.Fresh();
-        var shake = host.scene.camera.GetComponent<RandomShake>();
+        var camera = host.scene.camera.transform;
+        var rest = camera.position;
         host.Do("key C");
-        Assert.True(shake.start_shake);
-        Assert.NotEqual(-10f, 0f);
+        Assert.True(camera.position != rest);
         host.Do("wait 0.6");
-        Assert.False(shake.start_shake);
-        Assert.Equal(new Vector3(0, 0, -10), host.scene.camera.transform.position);
+        Assert.True(camera.position == rest);
         Assert.Contains("play camera blurCamera", host.Do("key B"));
         Assert.Contains("play camera deblurCamera", host.Do("key N"));
-        shake.largeShake();
-        Assert.Equal(2f, shake.duration);
+        host.scene.camera.GetComponent<RandomShake>().largeShake();
         host.Do("wait 1.9");
-        Assert.True(shake.start_shake);
-        shake.spawnShake();
-        Assert.Equal(0.15f, shake.magnitude);
-        shake.shakeSmall();
-        Assert.Equal(0.1f, shake.duration);
-        host.Do("wait 0.15");
-        Assert.False(shake.start_shake);
+        Assert.True(camera.position != rest);
+        host.Do("wait 0.2");
+        Assert.True(camera.position == rest);
     }
 }

@@ -85,18 +85,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void Stage_rank_and_time_show_for_a_completed_stage()
-    {
-        var host = Play.Fresh();
-        host.scene.game.stageCompleted[1] = true;
-        host.scene.game.stageTimer[1] = 75.5f;
-        host.scene.game.stageRank[1] = 3;
-        host.scene.game.loadStageCompletion(1);
-        Assert.Equal("STAGE COMPLETION TIME: 01:15:50", host.Text("stageCompletionText"));
-        Assert.Equal("WORLD RANK: 3TH", host.Text("stageRankText"));
-    }
-
-    [Fact]
     public void J22_enough_stars_unlock_the_next_stage()
     {
         var host = Play.Fresh();

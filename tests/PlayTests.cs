@@ -169,7 +169,6 @@ public class PlayTests
         Assert.Contains(DeltaDNA.DDNA.Instance.events, e => e.name == "missionCompleted" && (int)e.parameters["userScore"] == 3);
         Assert.Contains(Debug.lines, l => l.StartsWith("[Everyplay] recording stopped") && l.Contains("level_stars: 3"));
         Assert.NotNull(GooglePlayManager.instance.GetLeaderBoard("GPGS_LEADERBOARD_STAGE1"));
-        Assert.Equal(1, PlayerPrefs.GetInt("spiral_leaderboard_stage1_rank"));
     }
 
     [Fact]

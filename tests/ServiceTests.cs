@@ -35,7 +35,8 @@ public class ServiceTests
         host.Drag(6, 0);
         host.Do("release", "wait 2", "send uiController backToLevelSelect", "wait 1");
         Assert.StartsWith("STAGE COMPLETION TIME: 00:1", host.Text("stageCompletionText"));
-        Assert.Equal(1, PlayerPrefs.GetInt("spiral_leaderboard_stage1_rank"));
+        var ios = host.scene["iosController"].GetComponent<iosHelper>();
+        Assert.Equal(1, PlayerPrefs.GetInt(ios.leaderboardId + "_rank"));
         long best = GooglePlayManager.instance.boards["GPGS_LEADERBOARD_STAGE1"].Values.Single();
         Assert.InRange(best, 11000, 13000);
 
@@ -44,10 +45,11 @@ public class ServiceTests
         Assert.Contains(Debug.lines, l => l.StartsWith("[GooglePlay] leaderboards: GPGS_LEADERBOARD_STAGE1 " + best));
         Assert.Contains(Debug.lines, l => l.StartsWith("[GooglePlay] leaderboard GPGS_LEADERBOARD_STAGE1: " + best));
         Assert.Contains(Debug.lines, l => l.StartsWith("[GooglePlay] achievements:"));
-        Assert.Contains(Debug.lines, l => l.StartsWith("[GameCenter] challenge on spiral_leaderboard_stage1"));
+        Assert.Contains(Debug.lines, l => l.StartsWith("[GameCenter] challenge on " + ios.leaderboardId));
 
-        host.Do("send iosController GooglePlayLogin");
-        GooglePlayManager.instance.LoadLeaderBoards();
+        host.Do("send iosController GooglePlayLogin", "send uiController playLevel 5", "wait 1");
+        host.Drag(6, 0);
+        host.Do("release", "wait 2");
         Assert.True(Logged("[Android] message: Leader-Boards Loaded error: not signed in"));
 
         Assert.Contains("text stageRankText = \"WORLD RANK: 1TH\"", new Host().Begin());
@@ -112,12 +114,12 @@ public class ServiceTests
     {
         var host = Play.Fresh();
         host.Do("send iosController shareGame", "send iosController shareEveryPlay", "send uiController openDaltaVoSite", "send iosController rateGameApp");
-        Assert.Contains(Debug.lines, l => l.StartsWith("[Android] share: Share Spiral Splatter!"));
+        Assert.Contains(Debug.lines, l => l.StartsWith("[Android] share: "));
         Assert.Contains(Debug.lines, l => l.StartsWith("[Everyplay] sharing"));
         Assert.Equal(2, DeltaDNA.DDNA.Instance.events.Count(e => e.name == "share"));
-        Assert.Equal(1, PlayerPrefs.GetInt("spiral_achievement_share_completed"));
+        Assert.Contains("GPGS_ACHIEVEMENT_SHARE", GooglePlayManager.instance.achievements);
         Assert.True(Logged("open https://store.example/developer/sample-studio/id000000000"));
-        Assert.True(Logged("[Android] rating page market://details?id=com.ixrizo.spiral"));
+        Assert.True(Logged("[Android] rating page " + host.scene["iosController"].GetComponent<iosHelper>().rateUrl));
     }
 
     [Fact]

@@ -13,8 +13,8 @@ public class StoreTests
     {
         var host = Play.Fresh();
         Assert.Equal("UNLOCK\n<size=40></size>", host.Text("stagePrice 2"));
-        host.Do("send iosController buyItem spiral_unlock_stage2", "send iosController buyItem spiral_unlock_all",
-            "send iosController buyItem spiral_noads", "send iosController restorePurchases", "wait 0.1");
+        host.Do("send iosController buyItem " + iosHelper.iap_unlock_stage2, "send iosController buyItem " + iosHelper.iap_unlock_all,
+            "send iosController buyItem " + iosHelper.iap_remove_ads, "send iosController restorePurchases", "wait 0.1");
         Assert.Equal(0, PlayerPrefs.GetInt("ss_stage_unlocked_2"));
         Assert.Equal(0, PlayerPrefs.GetInt("ss_everything_unlocked_iap"));
         Assert.True(uiManager.adsEnabled);
@@ -28,13 +28,13 @@ public class StoreTests
     public void Paid_stage_everything_and_no_ads_take_effect_and_are_remembered()
     {
         var host = Play.Fresh();
-        AndroidInAppPurchaseManager.paidProducts.UnionWith(new[] { "spiral_unlock_stage2", "spiral_noads" });
-        var shown = host.Do("send iosController buyItem spiral_unlock_stage2");
+        AndroidInAppPurchaseManager.paidProducts.UnionWith(new[] { iosHelper.iap_unlock_stage2, iosHelper.iap_remove_ads });
+        var shown = host.Do("send iosController buyItem " + iosHelper.iap_unlock_stage2);
         Assert.Contains("text unlockStageText = \"YOU HAVE UNLOCKED STAGE 2!\"", shown);
         Assert.Contains("show stageContainer 2", shown);
-        Assert.Equal("spiral_unlock_stage2", Events("transaction").Single().parameters["productID"]);
+        Assert.Equal(iosHelper.iap_unlock_stage2, Events("transaction").Single().parameters["productID"]);
         Assert.Contains(Events("levelUp"), e => (bool)e.parameters["unlockedByPurchase"]);
-        Assert.Contains("hide removeAdsBtn 0", host.Do("send iosController buyItem spiral_noads"));
+        Assert.Contains("hide removeAdsBtn 0", host.Do("send iosController buyItem " + iosHelper.iap_remove_ads));
         Assert.False(uiManager.adsEnabled);
 
         var again = new Host();
@@ -42,7 +42,7 @@ public class StoreTests
         Assert.False(uiManager.adsEnabled);
         Assert.Equal(1, again.scene.game.stageUnlocked[1]);
         Assert.Equal(0, again.scene.game.stageUnlocked[2]);
-        AndroidInAppPurchaseManager.paidProducts.Add("spiral_unlock_all");
+        AndroidInAppPurchaseManager.paidProducts.Add(iosHelper.iap_unlock_all);
         again.Do("send iosController restorePurchases", "wait 0.1");
         Assert.True(again.scene.game.allStagesUnlocked);
         Assert.True(again.scene["stageContainer 11"].activeSelf);
@@ -58,7 +58,7 @@ public class StoreTests
     public void Paid_products_found_by_the_product_check_unlock_their_stages()
     {
         var host = Play.Fresh();
-        AndroidInAppPurchaseManager.paidProducts.Add("spiral_unlock_stage3");
+        AndroidInAppPurchaseManager.paidProducts.Add(iosHelper.iap_unlock_stage3);
         host.scene["iosController"].GetComponent<iosHelper>().checkProducts();
         host.Do("wait 0.1");
         Assert.Equal(1, host.scene.game.stageUnlocked[2]);
@@ -70,8 +70,8 @@ public class StoreTests
     public void J32_reset_and_game_over_ads_follow_frequency_and_cooldown()
     {
         var host = Play.Fresh();
-        Assert.Contains("[Heyzap] interstitial ad spiral_onlaunch", Debug.lines);
-        int Shown() => Debug.lines.Count(l => l == "[Heyzap] interstitial ad spiral_onendofgame");
+        Assert.Contains(Debug.lines, l => l.StartsWith("[Heyzap] interstitial ad") && l.EndsWith("_onlaunch"));
+        int Shown() => Debug.lines.Count(l => l.StartsWith("[Heyzap] interstitial ad") && l.EndsWith("_onendofgame"));
         void Ads(string ad, int times) { for (int i = 0; i < times; i++) { host.scene.adObject.SendMessage(ad); host.Do("wait 0"); } }
         Ads("showResetAd", 2);
         Assert.Equal(0, Shown());
@@ -103,14 +103,14 @@ public class StoreTests
         Assert.Equal(1, ads.adsFrequency);
         again.Do("wait 5");
         ads.SendMessage("showResetAd");
-        Assert.Contains("[Heyzap] interstitial ad spiral_onendofgame", Debug.lines);
+        Assert.Contains(Debug.lines, l => l.StartsWith("[Heyzap] interstitial ad") && l.EndsWith("_onendofgame"));
     }
 
     [Fact]
     public void J33_analytics_events_carry_their_parameters()
     {
         var host = Play.Fresh();
-        host.scene["AppsFlyerTrackerCallbacks"].SendMessage("didReceiveConversionData", "{\"af_status\":\"Non-organic\",\"media_source\":\"adnet\",\"campaign\":\"winter\"}");
+        host.scene["AppsFlyerTrackerCallbacks"].SendMessage("didReceiveConversionData", "{\"media_source\":\"adnet\",\"campaign\":\"winter\"}");
         host.Do("send uiController toLevelSelect", "send uiController playLevel 0", "wait 1", "send uiController resetLevel");
         host.Drag(6, 0);
         host.Do("wait 2", "send adManager showStaticAd");

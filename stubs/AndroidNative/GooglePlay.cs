@@ -8,10 +8,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public enum GPConnectionState { STATE_UNCONFIGURED, STATE_DISCONNECTED, STATE_CONNECTING, STATE_CONNECTED }
-public enum GP_ConnectionResultCode { SUCCESS, CANCELED, SIGN_IN_REQUIRED }
-public enum GPBoardTimeSpan { ALL_TIME, TODAY, WEEK }
-public enum GPCollectionType { GLOBAL, FRIENDS }
+public enum GPConnectionState { STATE_DISCONNECTED, STATE_CONNECTED }
+public enum GP_ConnectionResultCode { SUCCESS }
+public enum GPBoardTimeSpan { ALL_TIME }
+public enum GPCollectionType { GLOBAL }
 
 public class GooglePlayResult
 {
@@ -39,7 +39,6 @@ public class GPScore
 
 public class GPLeaderBoard
 {
-    public string Id;
     internal Dictionary<string, long> best;
 
     public GPScore GetScoreByPlayerId(string playerId, GPBoardTimeSpan span, GPCollectionType collection)
@@ -91,7 +90,7 @@ public class GooglePlayManager
     public void LoadLeaderBoards() => ActionLeaderboardsLoaded?.Invoke(Result(SignedIn));
 
     public GPLeaderBoard GetLeaderBoard(string id) =>
-        boards.TryGetValue(id, out var best) && best.Count > 0 ? new GPLeaderBoard { Id = id, best = best } : null;
+        boards.TryGetValue(id, out var best) && best.Count > 0 ? new GPLeaderBoard { best = best } : null;
 
     public void SubmitScoreById(string id, long score)
     {

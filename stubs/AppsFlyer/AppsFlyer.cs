@@ -1,16 +1,16 @@
-// Stand-in for the AppsFlyer attribution SDK (an outside service). The setters keep their values,
-// trackAppLaunch prints, loadConversionData sends an organic install's conversion data (JSON) to the
-// named callback object and method.
+// Stand-in for the AppsFlyer attribution SDK (an outside service). trackAppLaunch prints the app id
+// and sandbox setting that were set; loadConversionData sends an organic install's media source and
+// campaign (JSON) to the named callback object and method.
 using UnityEngine;
 
 public static class AppsFlyer
 {
-    static string devKey, appId;
-    static bool debug, sandbox;
+    static string appId;
+    static bool sandbox;
 
-    public static void setAppsFlyerKey(string key) => devKey = key;
+    public static void setAppsFlyerKey(string key) { }
     public static void setAppID(string id) => appId = id;
-    public static void setIsDebug(bool value) => debug = value;
+    public static void setIsDebug(bool value) { }
     public static void setIsSandbox(bool value) => sandbox = value;
     public static void createValidateInAppListener(string callbackObject, string success, string failure) { }
     public static void trackAppLaunch() => Debug.Log("[AppsFlyer] app launch tracked for " + appId + (sandbox ? " (sandbox)" : ""));
@@ -19,6 +19,6 @@ public static class AppsFlyer
     {
         var receiver = GameObject.Find(callbackObject);
         if (receiver == null) { Debug.LogError("[AppsFlyer] no callback object " + callbackObject); return; }
-        receiver.SendMessage(callbackMethod, "{\"af_status\":\"Organic\",\"media_source\":\"organic\",\"campaign\":\"organic\",\"is_first_launch\":true}");
+        receiver.SendMessage(callbackMethod, "{\"media_source\":\"organic\",\"campaign\":\"organic\"}");
     }
 }

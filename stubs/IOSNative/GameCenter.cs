@@ -3,8 +3,8 @@
 using System;
 using UnityEngine;
 
-public enum GK_TimeSpan { TODAY, WEEK, ALL_TIME }
-public enum GK_CollectionType { FRIENDS, GLOBAL }
+public enum GK_TimeSpan { ALL_TIME }
+public enum GK_CollectionType { GLOBAL }
 
 public class GK_Score
 {

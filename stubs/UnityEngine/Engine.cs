@@ -94,7 +94,7 @@ namespace UnityEngine
         }
 
         internal static IEnumerable<MonoBehaviour> Behaviours() => objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>());
-        static bool IsLive(MonoBehaviour b) => b.enabled && b.gameObject.activeInHierarchy && objects.Contains(b.gameObject);
+        static bool IsLive(MonoBehaviour b) => b.gameObject.activeInHierarchy && objects.Contains(b.gameObject);
 
         public static string PathOf(GameObject o) => o.transform.parent == null ? o.name : PathOf(o.transform.parent.gameObject) + "/" + o.name;
 

@@ -11,9 +11,7 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112
     }
 
     public class Rigidbody : Component
@@ -25,7 +23,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
 
         internal Rigidbody body
         {
@@ -37,7 +34,7 @@ namespace UnityEngine
             }
         }
 
-        internal bool Live => enabled && gameObject.activeInHierarchy && Engine.objects.Contains(gameObject);
+        internal bool Live => gameObject.activeInHierarchy && Engine.objects.Contains(gameObject);
         internal (float minX, float minY, float maxX, float maxY) Box
         {
             get
