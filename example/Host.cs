@@ -72,7 +72,8 @@ public class Host
                 touched.AddRange(Run("release"));
                 return touched;
             case "key":
-                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                if (!Enum.TryParse(w[1], true, out KeyCode key)) { Console.WriteLine("no key " + w[1] + " (Escape, C, B or N)"); return new List<string>(); }
+                Input.PressKey(key);
                 Frames(2);
                 break;
             case "wait":
