@@ -171,16 +171,24 @@ public class ElementTests
         Assert.Equal(5f, player.transform.position.x, 2);
     }
 
-    static GameObject[] Bullets(Host host, int n) => Enumerable.Range(0, n).Select(i =>
+    /// <summary>A gun's bullet pool, held by an object away from the level's origin.</summary>
+    static GameObject[] Bullets(Host host, int n)
     {
-        var b = host.Box(0, "bullet " + i, "projectile", 0, 0, 0.2f, 0.2f);
-        b.AddComponent<Rigidbody>();
-        var c = b.AddComponent<bulletController>();
-        c.particleManager = host.scene.particleObject;
-        c.soundController = host.scene.soundObject;
-        b.SetActive(false);
-        return b;
-    }).ToArray();
+        var pool = new GameObject("pool").transform;
+        pool.parent = host.scene.levels[0].transform;
+        pool.localPosition = new Vector3(0, 1, 0);
+        return Enumerable.Range(0, n).Select(i =>
+        {
+            var b = host.Box(0, "bullet " + i, "projectile", 0, 0, 0.2f, 0.2f);
+            b.transform.parent = pool;
+            b.AddComponent<Rigidbody>();
+            var c = b.AddComponent<bulletController>();
+            c.particleManager = host.scene.particleObject;
+            c.soundController = host.scene.soundObject;
+            b.SetActive(false);
+            return b;
+        }).ToArray();
+    }
 
     [Fact]
     public void J13_guns_aim_fire_from_their_pool_and_bullets_burst()
@@ -234,11 +242,16 @@ public class ElementTests
     public void J14_a_ghost_at_the_finish_first_resets_the_player()
     {
         GameObject ghost = null;
+        Animation mover = null;
         var host = InLevel(h =>
         {
             ghost = h.Box(0, "ghost", "ghost", 0, 3);
             ghost.AddComponent<Rigidbody>();
-            ghost.AddComponent<ParticleSystem>();
+            var info = h.Info(0);
+            info.ghostParticle = ghost.AddComponent<ParticleSystem>();
+            info.ghostObject = ghost.AddComponent<Animation>();
+            mover = h.Box(0, "mover", "wall", 3, 4).AddComponent<Animation>();
+            info.objectAnimations = new[] { mover };
             var g = ghost.AddComponent<ghostController>();
             g.playerObject = h.scene.player;
             g.particleManager = h.scene.particleObject;
@@ -250,6 +263,8 @@ public class ElementTests
         Assert.Contains("sound clip 18", shown);
         Assert.Equal(-6, host.scene.player.transform.position.x);
         Assert.False(host.scene.game.timerRunning);
+        Assert.Equal("Go", host.Info(0).ghostObject.playing.name);
+        Assert.Equal(1f, mover["move"].speed);
     }
 
     [Fact]

@@ -69,6 +69,10 @@ public class MenuTests
         host.Do("send stageSelect gotoPage 3", "wait 1.2");
         Assert.Equal(3, PlayerPrefs.GetInt("selected_stage"));
         Assert.Equal(-2310, pages.transform.localPosition.x);
+
+        // in a level the pages stay where they are
+        host.Do("send uiController playLevel 0", "wait 1", "touch 3 3", "move -3 3", "release", "wait 1.2");
+        Assert.Equal(3, pages.currentStage);
     }
 
     [Fact]

@@ -143,7 +143,7 @@ public class PlayTests
         });
         var shown = host.Drag(0, 0);
         Assert.Contains("sprite level 1-1/checkpoint = checkpoint_on", shown);
-        Assert.Contains("sound clip 5", shown);
+        Assert.Contains(shown, l => l == "sound clip 5" || l == "sound clip 6");
         host.Do("move 3 0 0.5");
         Assert.Equal(-2, host.scene.player.transform.position.x);
         Assert.True(host.scene.game.timerRunning);
@@ -250,11 +250,13 @@ public class PlayTests
     public void J21_skip_by_rewarded_video_unlocks_and_loads_the_next_level()
     {
         var host = InLevel();
+        var events = DeltaDNA.DDNA.Instance.events;
+        int rewards = events.Count(e => e.name == "videoRewardAwarded");
         host.Do("send adManager RewardedVideoButtonClicked", "wait 2");
         Assert.Equal(1, host.scene.game.currentLevel);
         Assert.True(host.scene.levels[1].activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("ss_stage1_level2_level_unlocked"));
-        Assert.Contains(DeltaDNA.DDNA.Instance.events, e => e.name == "videoRewardAwarded");
+        Assert.Equal(rewards + 1, events.Count(e => e.name == "videoRewardAwarded"));
 
         host.scene.adObject.GetComponent<adsController>().devMode = true;
         host.Do("send adManager RewardedVideoButtonClicked", "wait 2");

@@ -20,7 +20,7 @@ public class bulletController : MonoBehaviour
         {
             // At speed 25 and 60 fps, the bullet moves about 0.42 units per frame.
             float step = bulletSpeed * Time.deltaTime;
-            transform.localPosition = Vector3.MoveTowards(transform.localPosition, targetPosition, step);
+            transform.position = Vector3.MoveTowards(transform.position, targetPosition, step);
             // MoveTowards lands exactly on the target once the remaining distance is at most one
             // step. Unity's Vector3 == also tolerates tiny differences.
             if (transform.position == targetPosition)
@@ -44,12 +44,12 @@ public class bulletController : MonoBehaviour
     /// </summary>
     public virtual void fireBullet(Vector3 target, Vector3 @base)
     {
-        Vector3 position = transform.localPosition;
+        Vector3 position = transform.position;
         position.x = @base.x;
-        transform.localPosition = position;
-        position = transform.localPosition;
+        transform.position = position;
+        position = transform.position;
         position.y = @base.y;
-        transform.localPosition = position;
+        transform.position = position;
         targetPosition.x = target.x;
         targetPosition.y = target.y;
         moveBullet = true;

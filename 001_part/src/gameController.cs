@@ -218,7 +218,7 @@ public class gameController : MonoBehaviour {
 		int intSeconds = iTime % 60;
 		float fraction = time * 100;
 		fraction = (fraction % 100);
-		return string.Format ("{0:00}:{1:00}:{2:00}", intMinutes, intSeconds, fraction);
+		return string.Format ("{0:00}:{1:00}:{2:00}", intMinutes, intSeconds, (int)fraction);
 	}
 
 
@@ -381,8 +381,7 @@ public class gameController : MonoBehaviour {
 		float hours = Mathf.Floor(time_score / 3600);
 		float minutes = Mathf.Floor((time_score - (hours * 3600)) / 60);
 		float seconds = time_score - (hours * 3600) - (minutes * 60);
-		int fraction = 100;
-		fraction = (int)(fraction - (Time.deltaTime * 100));
+		int fraction = 0;
 		string timer_string = string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, fraction);
 		return (time_score > 0 ? timer_string : "00:00");
 	}

@@ -62,7 +62,7 @@ public class levelBtnManager : MonoBehaviour
 		int z = x % 60;
 		float @as = time * 100;
 		@as %= 100;
-		return string.Format("{0:00}:{1:00}:{2:00}", (object)y, (object)z, (object)@as);
+		return string.Format("{0:00}:{1:00}:{2:00}", (object)y, (object)z, (object)(int)@as);
 	}
 
 	public void Main()

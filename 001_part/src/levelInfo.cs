@@ -115,7 +115,6 @@ public class levelInfo : MonoBehaviour
 				ghostObject["Go"].time = (float)0;
 				ghostObject.Play("Go");
 				ghostParticle.Play();
-				resetCount = 1;
 			}
 		}
 		else if ((UnityEngine.Object)ghostObject != (UnityEngine.Object)null)

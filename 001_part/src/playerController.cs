@@ -178,10 +178,10 @@ public class playerController : MonoBehaviour
                 gameStarted = true;
                 gameControllerObject.GetComponent<gameController>().startTimer();
             }
-        }
         StartCoroutine(hideTouchGuide());
         thumbParticle.Play();
         GetComponent<ParticleSystem>().Play();
+        }
     }
 
     void OnMouseUp()

@@ -44,7 +44,7 @@ public class soundManager : MonoBehaviour {
 				newSfxClip = audioLib [soundclip];
 				PlayClipAt (newSfxClip, "dead");
 			} else if (soundclip == 1) {
-				soundclip = Random.Range (5, 6);
+				soundclip = Random.Range (5, 7);
 				newSfxClip = audioLib [soundclip];
 				PlayClipAt (newSfxClip, "checkpoint");
 			} else if (soundclip == 2) {

@@ -44,7 +44,8 @@ public class stageSelect : MonoBehaviour
 	}
 	
 	public void  Update (){
-		DetectSwipe();
+		if(allowSwipe == true)
+			DetectSwipe();
 		
 		if(changeStage == true){
 			if(allowSwipe == true){

@@ -95,10 +95,12 @@ public class timedKeyPadManager : MonoBehaviour
 			resetTimedDoors();
 		
 			yield return new WaitForSeconds(0.5f); //wait
-			GetComponent<SpriteRenderer>().sprite = padSprites[0];
-			
-			if(lastDoor == true){
-				lc.finishReady = false;
+			if(doorsActive == false){
+				GetComponent<SpriteRenderer>().sprite = padSprites[0];
+				
+				if(lastDoor == true){
+					lc.finishReady = false;
+				}
 			}
 		
 		}

@@ -46,6 +46,8 @@ public class adsController : MonoBehaviour {
                 gameEvent
                     .AddParam("adNetwork", AdNetwork)
                     .AddParam("thumbMissionID", mission_id)
+                    .AddParam("afAttrCampaign", AppsFlyerTrackerCallbacks.af_campaign)
+                    .AddParam("afAttrMediaSource", AppsFlyerTrackerCallbacks.af_media_source)
                     .AddParam("thumbAdvID", iosController.GetComponent<iosHelper>().game_IDFA);
 
                 DDNA.Instance.RecordEvent(gameEvent);
@@ -258,19 +260,6 @@ public class adsController : MonoBehaviour {
             if (Heyzap.HZIncentivizedAd.IsAvailable())
             {
                 Heyzap.HZIncentivizedAd.Show();
-
-                DeltaDNA.GameEvent gameEvent = new DeltaDNA.GameEvent("videoRewardAwarded");
-                gameEvent
-                    .AddParam("adNetwork", AdNetwork)
-                    .AddParam("thumbMissionID", mission_id)
-                    .AddParam("afAttrCampaign", AppsFlyerTrackerCallbacks.af_campaign)
-                    .AddParam("afAttrMediaSource", AppsFlyerTrackerCallbacks.af_media_source)
-                    .AddParam("thumbAdvID", iosController.GetComponent<iosHelper>().game_IDFA);
-
-                DDNA.Instance.RecordEvent(gameEvent);
-
-                //GA
-                GameAnalytics.NewDesignEvent("Level Skipped (Rewarded AD)");
             }
 
             Heyzap.HZIncentivizedAd.Fetch();

@@ -1000,7 +1000,7 @@ public void showSavePopup(string message) {
 		string[] levels = stageLevels [1].Split (new char[] {':'});
 		for (int i = 0; i < levels.Length; i++) {
 			string[] levelStageStars = levels[i].Split (new char[] {'|'});
-			if(levelStageStars.Length > 3) {
+			if(levelStageStars.Length > 4) {
 				PlayerPrefs.SetInt("ss_stage" + levelStageStars[0] + "_level" + levelStageStars[1] + "_level_unlocked",(int.Parse (levelStageStars[2])));
 				PlayerPrefs.SetInt("splt_stage_"+levelStageStars[0]+"_"+levelStageStars[1]+"_stars",(int.Parse (levelStageStars[3])));
 				PlayerPrefs.SetFloat("splt_stage_"+levelStageStars[0]+"_"+levelStageStars[1]+"_time",(float.Parse (levelStageStars[4])));
@@ -1042,8 +1042,8 @@ public void showSavePopup(string message) {
 		GooglePlaySavedGamesManager.ActionGameSaveResult 	-= ActionGameSaveResult;
 	
 		if(result.isSuccess) {
+			showSavePopup("GAME SAVED!");
 		}
-		showSavePopup("GAME SAVED!");
 	}
 
 	#region CALLBACKS
