@@ -250,7 +250,7 @@ public class ElementTests
             var info = h.Info(0);
             info.ghostParticle = ghost.AddComponent<ParticleSystem>();
             info.ghostObject = ghost.AddComponent<Animation>();
-            mover = h.Box(0, "mover", "wall", 3, 4).AddComponent<Animation>();
+            mover = h.Box(0, "mover", "Untagged", 3, 4).AddComponent<Animation>();
             info.objectAnimations = new[] { mover };
             var g = ghost.AddComponent<ghostController>();
             g.playerObject = h.scene.player;
