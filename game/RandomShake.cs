@@ -29,14 +29,13 @@ public class RandomShake : MonoBehaviour
 
     public virtual void Update()
     {
-        bool shaking = true;
         if (Input.GetKeyUp(KeyCode.C))
             shakeCam();
         if (Input.GetKeyUp("b"))
             enableBlur();
         if (Input.GetKeyUp("n"))
             disableBlur();
-        if (start_shake == shaking)
+        if (start_shake)
         {
             // shakeTime passes 1 after duration seconds. At 60 fps with duration 0.5, it grows by
             // about 0.033 per frame, so a shake lasts about 30 frames.

@@ -9,14 +9,13 @@ public class bulletController : MonoBehaviour
     public GameObject soundController;
     public bulletController()
     {
-        targetPosition = new Vector3(0f, 0f, 0f);
+        targetPosition = Vector3.zero;
         bulletSpeed = 25;
     }
 
     public virtual void Update()
     {
-        bool moving = true;
-        if (moveBullet == moving)
+        if (moveBullet)
         {
             // At speed 25 and 60 fps, the bullet moves about 0.42 units per frame.
             float step = bulletSpeed * Time.deltaTime;

@@ -13,7 +13,6 @@ public class keyPadManager : MonoBehaviour
 	public levelInfo lc;
 	public virtual void triggerDoors()
 	{
-		bool y = true;
 		if (!doorsActive)
 		{
 			for (int x = 0; x < Extensions.get_length(targetDoors); x++)
@@ -26,7 +25,7 @@ public class keyPadManager : MonoBehaviour
 			}
 			((SpriteRenderer)GetComponent(typeof(SpriteRenderer))).sprite = padSprites[1];
 			doorsActive = true;
-			if (lastDoor == y)
+			if (lastDoor)
 				lc.finishReady = true;
 		}
 		else
@@ -41,7 +40,7 @@ public class keyPadManager : MonoBehaviour
 			}
 			((SpriteRenderer)GetComponent(typeof(SpriteRenderer))).sprite = padSprites[0];
 			doorsActive = false;
-			if (lastDoor == y)
+			if (lastDoor)
 				lc.finishReady = false;
 		}
 	}
@@ -51,7 +50,7 @@ public class keyPadManager : MonoBehaviour
 		doorsActive = false;
 		((SpriteRenderer)GetComponent(typeof(SpriteRenderer))).sprite = padSprites[0];
 		for (int x = 0; x < Extensions.get_length(targetDoors); x++)
-			if (((UnityEngine.Object)targetDoors[x]).name == "door_hidden")
+			if (targetDoors[x].name == "door_hidden")
 				targetDoors[x].SetActive(false);
 			else
 				targetDoors[x].SetActive(true);

@@ -70,13 +70,13 @@ public class levelInfo : MonoBehaviour
 	public virtual void killTimers()
 	{
 		int x;
-		if (((Array)timedKeyPads).Length >= 1)
+		if (timedKeyPads.Length >= 1)
 		{
 			x = 0;
 			for (; x < Extensions.get_length(timedKeyPads); x++)
 				((timedKeyPadManager)timedKeyPads[x].GetComponent(typeof(timedKeyPadManager))).disableTimers();
 		}
-		if (((Array)movingKeypads).Length >= 1)
+		if (movingKeypads.Length >= 1)
 		{
 			x = 0;
 			for (; x < Extensions.get_length(movingKeypads); x++)
@@ -92,7 +92,7 @@ public class levelInfo : MonoBehaviour
 		x = 0;
 		for (; x < Extensions.get_length(gun4Array); x++)
 			((fireGun4)gun4Array[x].GetComponent(typeof(fireGun4))).killBullets();
-		if ((UnityEngine.Object)ghostObject != (UnityEngine.Object)null)
+		if (ghostObject != null)
 		{
 			ghostParticle.Clear();
 			ghostParticle.Stop();
@@ -106,21 +106,21 @@ public class levelInfo : MonoBehaviour
 		resetCount++;
 		if (resetCount >= 2)
 		{
-			if ((UnityEngine.Object)ghostObject != (UnityEngine.Object)null)
+			if (ghostObject != null)
 			{
 				ghostObject.Stop();
 				ghostParticle.Clear();
 				ghostParticle.Stop();
-				ghostObject["Go"].speed = (float)1;
-				ghostObject["Go"].time = (float)0;
+				ghostObject["Go"].speed = 1;
+				ghostObject["Go"].time = 0;
 				ghostObject.Play("Go");
 				ghostParticle.Play();
 			}
 		}
-		else if ((UnityEngine.Object)ghostObject != (UnityEngine.Object)null)
+		else if (ghostObject != null)
 		{
-			ghostObject["hidden"].speed = (float)0;
-			ghostObject["hidden"].time = (float)0;
+			ghostObject["hidden"].speed = 0;
+			ghostObject["hidden"].time = 0;
 			ghostObject.Play("hidden");
 		}
 	}
@@ -131,8 +131,8 @@ public class levelInfo : MonoBehaviour
 		{
 			for (int x = 0; x < Extensions.get_length(objectAnimations); x++)
 			{
-				objectAnimations[x]["move"].speed = (float)1;
-				objectAnimations[x]["move"].time = (float)0;
+				objectAnimations[x]["move"].speed = 1;
+				objectAnimations[x]["move"].time = 0;
 				objectAnimations[x].Play("move");
 			}
 			resetCount = 1;
@@ -141,8 +141,8 @@ public class levelInfo : MonoBehaviour
 		{
 			for (int y = 0; y < Extensions.get_length(objectAnimations); y++)
 			{
-				objectAnimations[y]["move"].speed = (float)0;
-				objectAnimations[y]["move"].time = (float)0;
+				objectAnimations[y]["move"].speed = 0;
+				objectAnimations[y]["move"].time = 0;
 				objectAnimations[y].Play("move");
 			}
 		}

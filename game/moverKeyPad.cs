@@ -40,20 +40,19 @@ public class moverKeyPad : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool x = true;
-		if (rotateObject == x)
+		if (rotateObject)
 		{
-			rotationObject.rotation = Quaternion.Euler(new Vector3((float)0, (float)180, rotValue));
+			rotationObject.rotation = Quaternion.Euler(new Vector3(0, 180, rotValue));
 			rotValue += rotSpeed;
 		}
-		if (reverseRotation == x)
+		if (reverseRotation)
 		{
 			rotationTimer += Time.deltaTime / reverseRotateSpeed;
 			if (!(rotationTimer > 1))
-				rotationObject.rotation = Quaternion.Lerp(rotationObject.rotation, Quaternion.Euler(new Vector3((float)0, (float)180, (float)0)), rotationTimer);
+				rotationObject.rotation = Quaternion.Lerp(rotationObject.rotation, Quaternion.Euler(new Vector3(0, 180, 0)), rotationTimer);
 			else
 			{
-				rotationObject.rotation = Quaternion.Euler(new Vector3((float)0, (float)180, (float)0));
+				rotationObject.rotation = Quaternion.Euler(new Vector3(0, 180, 0));
 				rotationTimer = 0;
 				rotValue = 0;
 				((levelInfo)parentTimer.GetComponent(typeof(levelInfo))).timerActive = false;
@@ -65,17 +64,16 @@ public class moverKeyPad : MonoBehaviour
 
 	public virtual void startAnimation()
 	{
-		bool x = true;
 		if (!((levelInfo)parentTimer.GetComponent(typeof(levelInfo))).timerActive)
 		{
-			if (rotator == x)
+			if (rotator)
 			{
 				reverseRotation = false;
 				rotationTimer = 0;
 				rotValue = 0;
 				rotateObject = true;
 			}
-			else if (stopper == x)
+			else if (stopper)
 			{
 				moveTime = moveAnimation["move"].time;
 				if (!(moveTime > 0))
@@ -84,8 +82,8 @@ public class moverKeyPad : MonoBehaviour
 			}
 			else
 			{
-				moveAnimation["move"].speed = (float)1;
-				moveAnimation["move"].time = (float)0;
+				moveAnimation["move"].speed = 1;
+				moveAnimation["move"].time = 0;
 				moveAnimation.Play("move");
 			}
 			((soundManager)soundController.GetComponent(typeof(soundManager))).startBoulder();
@@ -96,12 +94,11 @@ public class moverKeyPad : MonoBehaviour
 
 	public virtual void stopAnimation()
 	{
-		bool x = true;
 		if (!((levelInfo)parentTimer.GetComponent(typeof(levelInfo))).timerActive && !((levelInfo)parentTimer.GetComponent(typeof(levelInfo))).moverReversed)
 		{
-			if (rotator == x)
+			if (rotator)
 				rotateObject = false;
-			else if (stopper != x)
+			else if (!stopper)
 			{
 				moveTime = moveAnimation["move"].time;
 				((particleController)particleManager.GetComponent(typeof(particleController))).timerParticlePlay(((Transform)GetComponent(typeof(Transform))).position);
@@ -116,12 +113,11 @@ public class moverKeyPad : MonoBehaviour
 
 	public virtual IEnumerator reverseAnimation()
 	{
-		bool x = true;
-		if (rotator == x)
+		if (rotator)
 			reverseRotation = true;
-		else if (stopper == x)
+		else if (stopper)
 		{
-			moveAnimation["move"].speed = (float)1;
+			moveAnimation["move"].speed = 1;
 			moveAnimation["move"].time = moveTime;
 			moveAnimation.Play("move");
 		}
@@ -138,7 +134,7 @@ public class moverKeyPad : MonoBehaviour
 		CancelInvoke("tickTimer");
 		((levelInfo)parentTimer.GetComponent(typeof(levelInfo))).moverReversed = true;
 		yield return new WaitForSeconds(moveTime);
-		if (gameActive == x)
+		if (gameActive)
 		{
 			((SpriteRenderer)GetComponent(typeof(SpriteRenderer))).sprite = padSprites[0];
 			((particleController)particleManager.GetComponent(typeof(particleController))).timerParticlePlay(((Transform)GetComponent(typeof(Transform))).position);
@@ -152,34 +148,33 @@ public class moverKeyPad : MonoBehaviour
 	{
 		gameActive = true;
 		currentTimer = doorTimer;
-		timerText.text = RuntimeServices.op_Addition(string.Empty, (object)currentTimer);
+		timerText.text = RuntimeServices.op_Addition(string.Empty, currentTimer);
 		((SpriteRenderer)GetComponent(typeof(SpriteRenderer))).sprite = padSprites[1];
 		timerTextAnim.Play("showText");
-		Invoke("tickTimer", (float)1);
+		Invoke("tickTimer", 1);
 		((soundManager)soundController.GetComponent(typeof(soundManager))).startClock();
 		((soundManager)soundController.GetComponent(typeof(soundManager))).stopBoulder();
 	}
 
 	public virtual void resetObject()
 	{
-		bool x = true;
 		CancelInvoke("tickTimer");
 		gameActive = false;
 		((soundManager)soundController.GetComponent(typeof(soundManager))).stopClock();
 		timerTextAnim.Play("hideText");
 		timerText.text = string.Empty;
 		((soundManager)soundController.GetComponent(typeof(soundManager))).resetBoulder();
-		if (rotator == x)
+		if (rotator)
 		{
 			reverseRotation = false;
-			rotationObject.rotation = Quaternion.Euler(new Vector3((float)0, (float)180, (float)0));
+			rotationObject.rotation = Quaternion.Euler(new Vector3(0, 180, 0));
 			rotationTimer = 0;
 			rotValue = 0;
 		}
 		else
 		{
-			moveAnimation["move"].speed = (float)0;
-			moveAnimation["move"].time = (float)0;
+			moveAnimation["move"].speed = 0;
+			moveAnimation["move"].time = 0;
 			moveAnimation.Play("move");
 		}
 		((levelInfo)parentTimer.GetComponent(typeof(levelInfo))).timerActive = false;
@@ -196,8 +191,8 @@ public class moverKeyPad : MonoBehaviour
 		}
 		else
 		{
-			timerText.text = RuntimeServices.op_Addition(string.Empty, (object)currentTimer);
-			Invoke("tickTimer", (float)1);
+			timerText.text = RuntimeServices.op_Addition(string.Empty, currentTimer);
+			Invoke("tickTimer", 1);
 		}
 	}
 

@@ -39,7 +39,7 @@ public class particleController : MonoBehaviour
 		((Transform)timerParticles[tm_index].GetComponent(typeof(Transform))).position = newPosition;
 		((ParticleSystem)timerParticles[tm_index].GetComponent(typeof(ParticleSystem))).Play();
 		tm_index++;
-		if (tm_index >= ((Array)timerParticles).Length)
+		if (tm_index >= timerParticles.Length)
 			tm_index = 0;
 	}
 
@@ -50,7 +50,7 @@ public class particleController : MonoBehaviour
 		((ParticleSystem)crashDoorParticles[expl_particleIndex].GetComponent(typeof(ParticleSystem))).Clear();
 		((ParticleSystem)crashDoorParticles[expl_particleIndex].GetComponent(typeof(ParticleSystem))).Play();
 		expl_particleIndex++;
-		if (expl_particleIndex >= ((Array)crashDoorParticles).Length)
+		if (expl_particleIndex >= crashDoorParticles.Length)
 			expl_particleIndex = 0;
 	}
 
@@ -60,7 +60,7 @@ public class particleController : MonoBehaviour
 		((Transform)portalParticles[pp_index].GetComponent(typeof(Transform))).position = newPosition;
 		((ParticleSystem)portalParticles[pp_index].GetComponent(typeof(ParticleSystem))).Play();
 		pp_index++;
-		if (pp_index >= ((Array)portalParticles).Length)
+		if (pp_index >= portalParticles.Length)
 			pp_index = 0;
 	}
 
@@ -70,7 +70,7 @@ public class particleController : MonoBehaviour
 		((Transform)bulletParticles[bp_index].GetComponent(typeof(Transform))).position = newPosition;
 		((ParticleSystem)bulletParticles[bp_index].GetComponent(typeof(ParticleSystem))).Play();
 		bp_index++;
-		if (bp_index >= ((Array)bulletParticles).Length)
+		if (bp_index >= bulletParticles.Length)
 			bp_index = 0;
 		((RandomShake)shakeController.GetComponent(typeof(RandomShake))).shakeSmall();
 	}
@@ -82,7 +82,7 @@ public class particleController : MonoBehaviour
 		((Transform)doorParticles[block_particleIndex].GetComponent(typeof(Transform))).rotation = newRotation.rotation;
 		((ParticleSystem)doorParticles[block_particleIndex].GetComponent(typeof(ParticleSystem))).Play();
 		block_particleIndex++;
-		if (block_particleIndex >= ((Array)doorParticles).Length)
+		if (block_particleIndex >= doorParticles.Length)
 			block_particleIndex = 0;
 	}
 

@@ -71,11 +71,9 @@ public class playerController : MonoBehaviour
             move_time += Time.deltaTime / 0.5f;
             if (move_time <= 1)
             {
-            float x = Mathf.Lerp(transform.position.x, targetTransform.position.x, move_time);
-            Vector3 pos = transform.position; pos.x = x; transform.position = pos;
+            Vector3 pos = transform.position; pos.x = Mathf.Lerp(transform.position.x, targetTransform.position.x, move_time); transform.position = pos;
 
-                float y = Mathf.Lerp(transform.position.y, targetTransform.position.y, move_time);
-                Vector3 pos2 = transform.position; pos2.y = y; transform.position = pos2;
+                Vector3 pos2 = transform.position; pos2.y = Mathf.Lerp(transform.position.y, targetTransform.position.y, move_time); transform.position = pos2;
             }
             else
             {
@@ -92,11 +90,9 @@ public class playerController : MonoBehaviour
             move_time += Time.deltaTime / 0.5f;
             if (move_time <= 1)
             {
-                float x = Mathf.Lerp(transform.position.x, targetTransform.position.x, move_time);
-                Vector3 pos = transform.position; pos.x = x; transform.position = pos;
+                Vector3 pos = transform.position; pos.x = Mathf.Lerp(transform.position.x, targetTransform.position.x, move_time); transform.position = pos;
 
-                float y = Mathf.Lerp(transform.position.y, targetTransform.position.y, move_time);
-                Vector3 pos2 = transform.position; pos2.y = y; transform.position = pos2;
+                Vector3 pos2 = transform.position; pos2.y = Mathf.Lerp(transform.position.y, targetTransform.position.y, move_time); transform.position = pos2;
             }
             else
             {
@@ -111,19 +107,17 @@ public class playerController : MonoBehaviour
         {
             move_time += Time.deltaTime / 0.5f;
             if (move_time <= 1)
-                transform.localScale = Vector3.Lerp(transform.localScale, new Vector3(0, 0, 0), move_time);
+                transform.localScale = Vector3.Lerp(transform.localScale, Vector3.zero, move_time);
             else
             {
                 warpingStart = false;
                 warpingEnd = true;
                 soundController.GetComponent<soundManager>().playSound(9);
                 {
-                    float x = warpTarget.x;
-                    Vector3 pos = transform.position; pos.x = x; transform.position = pos;
+                    Vector3 pos = transform.position; pos.x = warpTarget.x; transform.position = pos;
                 }
                 {
-                    float y = warpTarget.y;
-                    Vector3 pos = transform.position; pos.y = y; transform.position = pos;
+                    Vector3 pos = transform.position; pos.y = warpTarget.y; transform.position = pos;
                 }
                 particleManager.GetComponent<particleController>().portalParticlePlay(warpTarget);
                 move_time = 0;
@@ -134,7 +128,7 @@ public class playerController : MonoBehaviour
         {
             move_time += Time.deltaTime / 0.5f;
             if (move_time <= 1)
-                transform.localScale = Vector3.Lerp(new Vector3(0, 0, 0), new Vector3(1, 1, 1), move_time);
+                transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, move_time);
             else
             {
                 warping = false;
@@ -410,7 +404,7 @@ public class playerController : MonoBehaviour
 
     public void resetPlayer()
     {
-        GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 0f);
+        GetComponent<Rigidbody>().velocity = Vector3.zero;
         
         playerCrashed = true;
 

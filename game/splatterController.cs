@@ -25,12 +25,10 @@ public class splatterController : MonoBehaviour {
 
         splatters[splatterIndex].SetActive(true);
         {
-            float x = pos.x;
-            Vector3 pos2 = splatters[splatterIndex].GetComponent<Transform>().position; pos2.x = x; splatters[splatterIndex].GetComponent<Transform>().position = pos2;
+            Vector3 pos2 = splatters[splatterIndex].GetComponent<Transform>().position; pos2.x = pos.x; splatters[splatterIndex].GetComponent<Transform>().position = pos2;
         }
         {
-            float y = pos.y;
-            Vector3 pos2 = splatters[splatterIndex].GetComponent<Transform>().position; pos2.y = y; splatters[splatterIndex].GetComponent<Transform>().position = pos2;
+            Vector3 pos2 = splatters[splatterIndex].GetComponent<Transform>().position; pos2.y = pos.y; splatters[splatterIndex].GetComponent<Transform>().position = pos2;
         }
         splatters[splatterIndex].GetComponent<Transform>().localScale = new Vector2(randomScale, randomScale);
         splatters[splatterIndex].GetComponent<Transform>().rotation = Quaternion.Euler(0, 0, Random.Range(0, 360));
