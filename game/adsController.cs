@@ -168,14 +168,12 @@ public class adsController : MonoBehaviour {
 				Dictionary<string,object> parameters = (Dictionary<string,object>)response["parameters"];
 
 				if (parameters.ContainsKey("adsFrequency")) {
-					int newAdsFrequency = Convert.ToInt32(parameters["adsFrequency"]);
-                    adsFrequency = newAdsFrequency;
+                    adsFrequency = Convert.ToInt32(parameters["adsFrequency"]);
                     PlayerPrefs.SetInt("ss_ads_frequency", adsFrequency);
 				}
 
 				if (parameters.ContainsKey("adsCooldown")) {
-					int newAdsCooldown = Convert.ToInt32(parameters["adsCooldown"]);
-					adsCooldown = newAdsCooldown;
+					adsCooldown = Convert.ToInt32(parameters["adsCooldown"]);
                     PlayerPrefs.SetInt("ss_ads_cooldown", adsCooldown);
 				}
                 RecordAdsFreqency();

@@ -1279,8 +1279,7 @@ public class gameController : MonoBehaviour {
 		string stats = "-";
 		for (i = 0; i < levelUnlocksBtn.Length; i++)
 		{
-			levelBtnManager levelComponentUB;
-			levelComponentUB = levelUnlocksBtn[i].GetComponent<levelBtnManager>();
+			levelBtnManager levelComponentUB = levelUnlocksBtn[i].GetComponent<levelBtnManager>();
 			int lvlUnlocked = 0;
 			if (levelComponentUB.locked == true)
 			{
@@ -1480,39 +1479,37 @@ public class gameController : MonoBehaviour {
 
 	public virtual void submitScore(int stage_nmb)
 	{
-		bool y = true;
-
-		if (stage_nmb == 1 && stageCompleted[0] == y && stageSkipped[0] == false)
+		if (stage_nmb == 1 && stageCompleted[0] && stageSkipped[0] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[0]);
-		} else if (stage_nmb == 2 && stageCompleted[1] == y && stageSkipped[1] == false)
+		} else if (stage_nmb == 2 && stageCompleted[1] && stageSkipped[1] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[1]);
-		} else if (stage_nmb == 3 && stageCompleted[2] == y && stageSkipped[2] == false)
+		} else if (stage_nmb == 3 && stageCompleted[2] && stageSkipped[2] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[2]);
-		} else if (stage_nmb == 4 && stageCompleted[3] == y && stageSkipped[3] == false)
+		} else if (stage_nmb == 4 && stageCompleted[3] && stageSkipped[3] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[3]);
-		} else if (stage_nmb == 5 && stageCompleted[4] == y && stageSkipped[4] == false)
+		} else if (stage_nmb == 5 && stageCompleted[4] && stageSkipped[4] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[4]);
-		} else if (stage_nmb == 6 && stageCompleted[5] == y && stageSkipped[5] == false)
+		} else if (stage_nmb == 6 && stageCompleted[5] && stageSkipped[5] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[5]);
-		} else if (stage_nmb == 7 && stageCompleted[6] == y && stageSkipped[6] == false)
+		} else if (stage_nmb == 7 && stageCompleted[6] && stageSkipped[6] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[6]);
-		} else if (stage_nmb == 8 && stageCompleted[7] == y && stageSkipped[7] == false)
+		} else if (stage_nmb == 8 && stageCompleted[7] && stageSkipped[7] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[7]);
-		} else if (stage_nmb == 9 && stageCompleted[8] == y && stageSkipped[8] == false)
+		} else if (stage_nmb == 9 && stageCompleted[8] && stageSkipped[8] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[8]);
-		} else if (stage_nmb == 10 && stageCompleted[9] == y && stageSkipped[9] == false)
+		} else if (stage_nmb == 10 && stageCompleted[9] && stageSkipped[9] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[9]);
-		} else if (stage_nmb == 11 && stageCompleted[10] == y && stageSkipped[10] == false)
+		} else if (stage_nmb == 11 && stageCompleted[10] && stageSkipped[10] == false)
 		{
 			iosController.SendMessage("SubmitScore",stageTimer[10]);
 		}

@@ -984,8 +984,7 @@ public void showSavePopup(string message) {
 	}
 	
 	public void loadGame(string gameString) {
-		string fullString = gameString;
-		string[] stageLevels = fullString.Split (new char[] {'-'});
+		string[] stageLevels = gameString.Split (new char[] {'-'});
 		string[] stages = stageLevels[0].Split (new char[] {':'});
 		for (int i = 0; i < stages.Length; i++) {
 			if(stages [i] == "true") {

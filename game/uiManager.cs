@@ -292,15 +292,13 @@ public class uiManager : MonoBehaviour {
 	}
 
 	public virtual void resumeFromPause(){
-		bool x = true;
-
 		pauseAnimator.Play("hidePauseScreen");
 		((Animator)cameraObject.GetComponent(typeof(Animator))).Play("deblurCamera");
 
 		((soundManager)soundController.GetComponent(typeof(soundManager))).playSound(2);
 		((soundManager)soundController.GetComponent(typeof(soundManager))).playSound(24);
 
-		if (((gameController)gameControllerObject.GetComponent(typeof(gameController))).gamePaused == x){
+		if (((gameController)gameControllerObject.GetComponent(typeof(gameController))).gamePaused){
 			((gameController)gameControllerObject.GetComponent(typeof(gameController))).timerRunning = true;
 		}
 
@@ -313,8 +311,6 @@ public class uiManager : MonoBehaviour {
 	}
 
 	public virtual void resetFromPause(){
-		bool x = true;
-
 		pauseAnimator.Play("hidePauseScreen");
 		((Animator)cameraObject.GetComponent(typeof(Animator))).Play("deblurCamera");
 
@@ -330,7 +326,7 @@ public class uiManager : MonoBehaviour {
 		((soundManager)soundController.GetComponent(typeof(soundManager))).playSound(2);
 		((soundManager)soundController.GetComponent(typeof(soundManager))).playSound(24);
 
-		if (adsEnabled == x) {
+		if (adsEnabled) {
 			adManager.SendMessage ("showResetAd");
 		}
 
@@ -343,8 +339,6 @@ public class uiManager : MonoBehaviour {
 	}
 
 	public virtual void resetLevel(){
-		bool x = true;
-
 		StartCoroutine(((gameController)gameControllerObject.GetComponent(typeof(gameController))).resetLevel());
 
 		uiAnimator.Play("popGameUI", -1, 0f);
@@ -357,7 +351,7 @@ public class uiManager : MonoBehaviour {
 
 		((soundManager)soundController.GetComponent(typeof(soundManager))).playSound(2);
 
-		if (adsEnabled == x) {
+		if (adsEnabled) {
 			adManager.SendMessage ("showResetAd");
 		}
 
@@ -380,11 +374,9 @@ public class uiManager : MonoBehaviour {
 	}
 
 	public virtual void showPauseScreen(){
-		bool x = true;
-
 		uiAnimator.Play("hideGameUI");
 
-		if (((gameController)gameControllerObject.GetComponent(typeof(gameController))).timerRunning == x) {
+		if (((gameController)gameControllerObject.GetComponent(typeof(gameController))).timerRunning) {
 			((gameController)gameControllerObject.GetComponent(typeof(gameController))).timerRunning = false;
 			((gameController)gameControllerObject.GetComponent(typeof(gameController))).gamePaused = true;
 		}
@@ -409,11 +401,9 @@ public class uiManager : MonoBehaviour {
 	}
 
 	public virtual IEnumerator showPauseAd(){
-		bool x = true;
-
-		if (adsEnabled == x) {
+		if (adsEnabled) {
 			yield return new WaitForSeconds (0.5F);
-			if (adsEnabled == x) {
+			if (adsEnabled) {
 				adManager.SendMessage ("showResetAd");
 			}
 		}
@@ -520,7 +510,7 @@ public class uiManager : MonoBehaviour {
 	}
 
 	public virtual void loadTip(){
-		int randomTip = UnityEngine.Random.Range(0, ((System.Array)tipsTitle).Length);
+		int randomTip = UnityEngine.Random.Range(0, tipsTitle.Length);
 
 		tTitle.text = tipsTitle[randomTip];
 		tText.text = tipsText[randomTip];
