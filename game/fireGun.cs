@@ -26,7 +26,7 @@ public class fireGun : MonoBehaviour
         Vector3 dir = playerPos.position - transform.position;
         // Atan2 returns radians, which are converted to degrees here. Rotating about z aims the
         // gun's local x axis at the player, so a player straight above gives 90°.
-        float angle = Mathf.Atan2(dir.y, dir.x) * 180 / Mathf.PI;
+        float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
         Quaternion q = Quaternion.AngleAxis(angle, Vector3.forward);
         ((Transform)GetComponent(typeof(Transform))).rotation = Quaternion.Slerp(((Transform)GetComponent(typeof(Transform))).rotation, q, Time.deltaTime * speed);
     }

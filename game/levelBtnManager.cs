@@ -25,13 +25,12 @@ public class levelBtnManager : MonoBehaviour
 
 	public virtual void loadLevel()
 	{
-		bool z = true;
-		int x = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("ss_stage", (object)stage_nmb), "_level"), (object)level_nmb), "_level_unlocked"));
-		if (x == 1)
+		int levelUnlocked = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("ss_stage", stage_nmb), "_level"), level_nmb), "_level_unlocked"));
+		if (levelUnlocked == 1)
 			locked = false;
 		else
 			locked = true;
-		if (locked == z)
+		if (locked)
 		{
 			levelInfo.SetActive(false);
 			lockImage.SetActive(true);
@@ -39,14 +38,14 @@ public class levelBtnManager : MonoBehaviour
 		}
 		else
 		{
-			level_stars = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("splt_stage_", (object)stage_nmb), "_"), (object)level_nmb), "_stars"));
-			level_time.text = FormatTime(PlayerPrefs.GetFloat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("splt_stage_", (object)stage_nmb), "_"), (object)level_nmb), "_time")));
+			level_stars = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("splt_stage_", stage_nmb), "_"), level_nmb), "_stars"));
+			level_time.text = FormatTime(PlayerPrefs.GetFloat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("splt_stage_", stage_nmb), "_"), level_nmb), "_time")));
 			if (RuntimeServices.EqualityOperator(level_stars, string.Empty))
 				level_stars = 0;
 			levelInfo.SetActive(true);
 			lockImage.SetActive(false);
 			bgImage.sprite = btnSprites[2];
-			level_text.text = RuntimeServices.op_Addition(string.Empty, (object)level_nmb);
+			level_text.text = RuntimeServices.op_Addition(string.Empty, level_nmb);
 			for (int y = 0; y < Extensions.get_length(starsImages); y++)
 				if (y < level_stars)
 					starsImages[y].sprite = btnSprites[1];
@@ -57,12 +56,12 @@ public class levelBtnManager : MonoBehaviour
 
 	public virtual string FormatTime(float time)
 	{
-		int x = (int)Mathf.Floor(time);
-		int y = x / 60;
-		int z = x % 60;
-		float @as = time * 100;
-		@as %= 100;
-		return string.Format("{0:00}:{1:00}:{2:00}", (object)y, (object)z, (object)(int)@as);
+		int iTime = (int)Mathf.Floor(time);
+		int intMinutes = iTime / 60;
+		int intSeconds = iTime % 60;
+		float fraction = time * 100;
+		fraction %= 100;
+		return string.Format("{0:00}:{1:00}:{2:00}", intMinutes, intSeconds, (int)fraction);
 	}
 
 	public void Main()

@@ -124,7 +124,7 @@ public class soundManager : MonoBehaviour {
 
 	AudioSource PlayClipAt(AudioClip clip, string sname){
 		GameObject tempGO = new GameObject("TempAudio"); // create the temp object
-		tempGO.transform.position = new Vector3(0,0,0);
+		tempGO.transform.position = Vector3.zero;
 		AudioSource aSource = (AudioSource)tempGO.AddComponent(typeof(AudioSource)); // add an audio source
 		aSource.clip = clip;
 

@@ -248,7 +248,7 @@ public class stageSelect : MonoBehaviour
 		gameControllerObject.GetComponent<gameController>().iosController.SendMessage("setUIstage",currentStage+1);
 		for (var i = 0; i < pageIcons.Length; ++i) {
 			if (i == currentStage) {
-				pageIcons[i].color = new Color(1f,1f,1f,1);
+				pageIcons[i].color = Color.white;
 			} else {
 				pageIcons[i].color = new Color(0,0,0,0.25f);
 			}
